@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -162,8 +163,8 @@ public class SituationManager : MonoBehaviour
 
     public void LoadTextLevel(SituationConfig situation)
     {
-        // Queued before the load so the level controller can dequeue it in its Start.
-        pendingSituations.Enqueue(situation);
+        // Put at the front before the load, so the level controller dequeues it in its Start.
+        pendingSituations = new Queue<SituationConfig>(pendingSituations.Prepend(situation));
         SceneManager.LoadScene("TextLevel");
     }
 
@@ -175,7 +176,7 @@ public class SituationManager : MonoBehaviour
 
     public void LoadTestLevel(SituationConfig situation)
     {
-        pendingSituations.Enqueue(situation);
+        pendingSituations = new Queue<SituationConfig>(pendingSituations.Prepend(situation));
         SceneManager.LoadScene("TestLevel");
     }
 }

@@ -1,0 +1,5 @@
+public enum ELevelType
+{
+    TextLevel,
+    TestLevel
+}
