@@ -119,32 +119,18 @@ static class Program
         while ((line = Console.ReadLine()) != null)
         {
             Console.WriteLine("> " + line);
-            string[] words = line.Split(' ', 3);
+            string[] words = line.Split(' ', 2);
+            string rest = words.Length > 1 ? words[1] : "";
+            string[] typed = rest.Split(' ', 2);
             int frames = FramesPerAction;
-            switch (words[0])
-            {
-                case "type":
-                    TMP_InputField input = UnityHost.Visible.Select(o => o.GetComponent<TMP_InputField>()).FirstOrDefault(i => i && i.gameObject.name == words[1]);
-                    if (input)
-                        input.text = words.Length > 2 ? words[2] : "";
-                    else
-                        Console.WriteLine("no input named " + words[1]);
-                    break;
-                case "click":
-                    string label = line.Substring(6);
-                    Button button = UnityHost.Visible.Select(o => o.GetComponent<Button>()).FirstOrDefault(b => b && (b.gameObject.name == label || b.GetComponentInChildren<TextMeshProUGUI>()?.text == label));
-                    if (button)
-                        button.onClick.Invoke();
-                    else
-                        Console.WriteLine("no button " + label);
-                    break;
-                case "wait":
-                    frames += (int)Math.Round(float.Parse(words[1], CultureInfo.InvariantCulture) / UnityHost.frameTime);
-                    break;
-                default:
-                    Console.WriteLine("actions: type OBJECT TEXT, click TEXT, wait SECONDS");
-                    break;
-            }
+            if (words[0] == "type" && Find<TMP_InputField>(i => i.gameObject.name == typed[0]) is TMP_InputField input)
+                input.text = typed.Length > 1 ? typed[1] : "";
+            else if (words[0] == "click" && Find<Button>(b => b.gameObject.name == rest || b.GetComponentInChildren<TextMeshProUGUI>()?.text == rest) is Button button)
+                button.onClick.Invoke();
+            else if (words[0] == "wait" && float.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
+                frames += (int)Math.Round(seconds / UnityHost.frameTime);
+            else
+                Console.WriteLine("nothing to do; actions: type OBJECT TEXT, click TEXT (a button's name or label), wait SECONDS");
             Run(frames);
         }
     }
@@ -163,6 +149,9 @@ static class Program
                 Console.WriteLine($"  {o.name}: [{input.text}]");
         }
     }
+
+    static T Find<T>(Func<T, bool> match) where T : Component =>
+        UnityHost.Visible.Select(o => o.GetComponent<T>()).FirstOrDefault(c => c && match(c));
 
     static TextAsset Table(string name) =>
         new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", name + ".xml")));
