@@ -65,7 +65,7 @@ namespace UnityEngine
             {
                 Component clone = (Component)component.MemberwiseClone();
                 if (clone is MonoBehaviour behaviour)
-                    behaviour.awoken = behaviour.started = false;
+                    behaviour.awoken = false;
                 copy.Attach(clone);
                 map[component] = clone;
             }
@@ -148,7 +148,7 @@ namespace UnityEngine
 
     public class MonoBehaviour : Component
     {
-        internal bool awoken, started;
+        internal bool awoken;
 
         public void StartCoroutine(IEnumerator routine) => UnityHost.StartCoroutine(this, routine);
 

@@ -59,7 +59,6 @@ namespace UnityEngine
                 if (!behaviour || !behaviour.gameObject.activeInHierarchy)
                     continue;
                 toStart.Remove(behaviour);
-                behaviour.started = true;
                 behaviour.Send("Start");
             }
             foreach (Routine routine in routines.ToList())
