@@ -123,7 +123,9 @@ public class SituationManager : MonoBehaviour
 
     private void DisplayPendingSituations()
     {
-        // Shows cards only up to the cap. The rest stays queued for the next visit.
+        // Shows cards only up to the cap. The rest stays queued for the next visit. Cards
+        // destroyed with an earlier scene no longer count.
+        activeCards = new Queue<SituationCard>(activeCards.Where(card => card != null));
         while (pendingSituations.Count > 0 && activeCards.Count < maxDisplayedCards)
         {
             SituationConfig situation = pendingSituations.Dequeue();

@@ -49,6 +49,7 @@ public class TestLevelController : MonoBehaviour
             Destroy(child.gameObject);
         // Starts at the config value and shrinks with each wrong submit.
         points = test.config.Points;
+        answer = -1;
         titleText.text = LocalizationManager.Instance.scenarioLocalization.GetTranslate(test.title);
         titleText.font = LocalizationManager.Instance.GetCurrentFont();
         questionText.text = LocalizationManager.Instance.scenarioLocalization.GetTranslate(test.config.Description);
