@@ -105,9 +105,9 @@ public class SituationManager : MonoBehaviour
         if (pendingSituations.Count > 0)
         {
             SituationConfig situation = pendingSituations.Dequeue();
-            if (testDataDictionary.TryGetValue(situation.Title, out TestData textData))
+            if (testDataDictionary.TryGetValue(situation.Title, out TestData testData))
             {
-                return textData;
+                return testData;
             }
         }
         return null;
