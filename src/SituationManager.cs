@@ -140,8 +140,8 @@ public class SituationManager : MonoBehaviour
             Debug.LogError("UI components not assigned in SituationManager!");
             return;
         }
-        GameObject gameObject = Instantiate(situationCardPrefab, parentTransformUI);
-        SituationCard card = gameObject.GetComponent<SituationCard>();
+        GameObject cardObject = Instantiate(situationCardPrefab, parentTransformUI);
+        SituationCard card = cardObject.GetComponent<SituationCard>();
         
         if (card != null)
         {
@@ -159,7 +159,7 @@ public class SituationManager : MonoBehaviour
         else
         {
             Debug.LogError("Prefab does not contain a SituationCard component!");
-            Destroy(gameObject);
+            Destroy(cardObject);
         }
     }
 
